@@ -20,6 +20,7 @@ namespace KNmHistaBD.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHistaWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmHistaWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHistaWCF/AS_GetParams", ReplyAction="http://kactus/IKNmHistaWCF/AS_GetParamsResponse")]
