@@ -110,19 +110,11 @@ namespace KNmHistaBD
                 }
             }
 
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {//Tiempo agotado
-                // Timeouts are retried here the same way as dropped sessions.
-                InicializaServer();
-                object objResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (objResult == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return objResult;
-                }
+                // The server may have applied the delta before the reply was late, so a timeout
+                // is not retried. The caller gets the session-expired message.
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + this.Message);
             }
             catch (Exception ex)
             {
@@ -237,8 +229,8 @@ namespace KNmHistaBD
             }
             catch (TimeoutException ex)
             {//Tiempo agotado
-                // Unlike AS_ApplyUpdates and AS_GetRecords, a timeout here is not retried. The
-                // caller gets the session-expired message.
+                // Unlike AS_GetRecords, a timeout here is not retried. The caller gets the
+                // session-expired message.
                 throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + this.Message);
 
             }
@@ -621,8 +613,8 @@ namespace KNmHistaBD
         }
 
         /// <summary>
-        /// The only IKNmHista call that reconnects and retries once on both dropped sessions and
-        /// timeouts. pDataIN must be an object[].
+        /// The only IKNmHista call that reconnects and retries once on a dropped session. A timeout
+        /// is reported with the session-expired message. pDataIN must be an object[].
         /// </summary>
         public  int EjecutarSQL(
 
@@ -659,17 +651,11 @@ namespace KNmHistaBD
                     return resultado;
               
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {//Tiempo agotado
-                InicializaServer();
-                object[] objDatos = (object[])pDataIN;
-                object[] objDatosOut;
-
-                int resultado = com.EjecutarSQL(objDatos, out objDatosOut, out pStError);
-                pDataOUT = objDatosOut;
-                return resultado;
-               
-
+                // The server may have run the statements before the reply was late, so a timeout
+                // is not retried.
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + this.Message);
             }
             catch (System.Exception ex)
             {
@@ -686,6 +672,11 @@ namespace KNmHistaBD
         {
               g_valueA = valueA;
               g_valueB = valueB;
+              if (com != null)
+              {
+                  // The replaced channel may be faulted, so it is aborted rather than closed.
+                  ((IClientChannel)com).Abort();
+              }
         com = new ServiceWrapper<IKNmHistaWCF>(valueA,valueB).Channel;
 
         }

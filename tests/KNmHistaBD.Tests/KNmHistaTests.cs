@@ -15,6 +15,7 @@ namespace KNmHistaBD.Tests
     public class KNmHistaTests : IDisposable
     {
         const string Servidor = "127.0.0.1:8531";
+        const string Mensaje = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         ServiceHost host = KNmHistaWCF.Servidor.Abrir(Servidor);
 
         public void Dispose()
@@ -186,7 +187,7 @@ namespace KNmHistaBD.Tests
         [Fact]
         public void SesionCaida_ReconectaOInformaSegunLaLlamada()
         {
-            KNmHista registros = Conectar(), sql = Conectar(), execute = Conectar(), generic = Conectar(), login = Conectar(), rechazado = Conectar();
+            KNmHista registros = Conectar(), sql = Conectar(), actualizaciones = Conectar(), execute = Conectar(), generic = Conectar(), login = Conectar(), rechazado = Conectar();
             object datosOut;
             string txtError;
             rechazado.ProgramLogin(new object[] { "" }, out datosOut, out txtError);
@@ -197,12 +198,15 @@ namespace KNmHistaBD.Tests
             int recsOut;
             object parametros = 5, propietario = null;
             Assert.Equal(new object[] { 5 }, ((object[])registros.AS_GetRecords("prvA", -1, out recsOut, 0, "", ref parametros, ref propietario))[4]);
-            Assert.Equal(1, sql.EjecutarSQL(new object[] { "SELECT 1" }, out datosOut, out txtError));
+            // Mono reports the dropped reply as a timeout, after which the server may have run the
+            // statements or applied the delta: they are not sent again.
+            Assert.EndsWith(Mensaje, Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "SELECT 1" }, out datosOut, out txtError)).Message);
+            int errores;
+            Assert.EndsWith(Mensaje, Assert.Throws<COMException>(() => actualizaciones.AS_ApplyUpdates("prvA", new object[] { 1 }, 0, out errores, ref propietario)).Message);
 
             parametros = new object[] { 1 };
             Assert.Throws<COMException>(() => execute.AS_Execute("prvA", "", ref parametros, ref propietario));
-            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
-                Assert.Throws<COMException>(() => generic.Generic(DBNull.Value, out datosOut)).Message);
+            Assert.EndsWith(Mensaje, Assert.Throws<COMException>(() => generic.Generic(DBNull.Value, out datosOut)).Message);
 
             Assert.Equal(0, login.ProgramLogin(new object[] { "juan" }, out datosOut, out txtError));
             Assert.NotEmpty(txtError);
