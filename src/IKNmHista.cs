@@ -11,7 +11,7 @@ namespace KNmHistaBD
     ComVisible(true)]
     public interface IKNmHista
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
 

@@ -43,7 +43,7 @@ namespace KNmHistaBD
         /// </summary>
         private void InicializaServer()
         {
-                Set_Appserver(g_valueA, g_valueB);
+                Set_Appserver(g_servidor, g_servicio);
                 if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 {
                     throw new COMException(g_Txterror);
@@ -668,20 +668,20 @@ namespace KNmHistaBD
         /// Both values are kept so InicializaServer can recreate the channel. Each call replaces
         /// the current channel.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-              g_valueA = valueA;
-              g_valueB = valueB;
+              g_servidor = servidor;
+              g_servicio = servicio;
               if (com != null)
               {
                   // The replaced channel may be faulted, so it is aborted rather than closed.
                   ((IClientChannel)com).Abort();
               }
-        com = new ServiceWrapper<IKNmHistaWCF>(valueA,valueB).Channel;
+        com = new ServiceWrapper<IKNmHistaWCF>(servidor,servicio).Channel;
 
         }
 
-        string g_valueA, g_valueB;
+        string g_servidor, g_servicio;
 
         private void OnChannelFaulted(object sender, EventArgs e)
         {

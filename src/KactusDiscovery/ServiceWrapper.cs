@@ -9,16 +9,17 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a session channel of contract T to the application server at
-    /// net.tcp://{valueA}/{valueB}: valueA is the server's host:port, valueB the service's name.
+    /// net.tcp://{servidor}/{servicio}: servidor is the server's host:port, servicio the
+    /// service's name.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
             ChannelFactory<T> fabrica = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
             SerializadorTiposConocidos.Aplicar(fabrica.Endpoint);
             Channel = fabrica.CreateChannel();
         }
