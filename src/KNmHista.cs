@@ -524,10 +524,9 @@ namespace KNmHistaBD
             {
                 // pArrPrograma must be an object[]. Otherwise the general catch reports the
                 // InvalidCastException.
-                Object[] objDatos = (object[])pArrPrograma;
                 object[] objDatosOut;
 
-                com.BuscarPathProgramaArreglo(objDatos, pStParams, pStTipUsua, pStCodUsua, out objDatosOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objDatosOut);
                 pDataOUT = objDatosOut;
             }
             catch (FaultException ex)
@@ -558,8 +557,7 @@ namespace KNmHistaBD
         {
             try
             {
-                Object[] objDatos = (object[])pDataIN;
-                return com.GenerarRMT(objDatos);
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -589,8 +587,7 @@ namespace KNmHistaBD
         {
             try
             {
-                Object[] objDatos = (object[])pDataIN;
-                com.AsignaEmpresa(objDatos);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {//Servicio Caido
@@ -626,9 +623,8 @@ namespace KNmHistaBD
         {
             try
             {
-                Object[] objDatos = (object[])pDataIN;
                 object[] objDatosOut;
-                int resultado = com.EjecutarSQL(objDatos, out objDatosOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out objDatosOut, out pStError);
                 pDataOUT = objDatosOut;
                 return resultado;
             }
@@ -640,13 +636,10 @@ namespace KNmHistaBD
             }
             catch (CommunicationException)
             {
-                    // The cast is repeated because objDatos from the try block is out of scope
-                    // here.
                     InicializaServer();
-                    object[] objDatos = (object[])pDataIN;
                     object[] objDatosOut;
 
-                    int resultado = com.EjecutarSQL(objDatos, out objDatosOut, out pStError);
+                    int resultado = com.EjecutarSQL((object[])pDataIN, out objDatosOut, out pStError);
                     pDataOUT = objDatosOut;
                     return resultado;
               
