@@ -139,8 +139,8 @@ namespace KNmHistaBD
                 CommandText = "";
             }
 
-            // A DBNull Params is turned into "" so the next step wraps it. The second test at 127
-            // therefore always holds when reached.
+            // A DBNull Params is turned into "" so the next step wraps it. The DBNull test of the
+            // next condition therefore always holds when reached.
             if (Params is System.DBNull)
             {
                 Params = "";
